@@ -12,7 +12,8 @@ namespace Northwind_Monorail {
         {
           IConfigurationSource source = ActiveRecordSectionHandler.Instance;
 
-          ActiveRecordStarter.Initialize(source, typeof(Models.Supplier), typeof(Models.Product));
+          ActiveRecordStarter.Initialize(source, typeof(Models.Supplier), typeof(Models.Product),
+            typeof(GettingStartedSample.Models.Customer), typeof(GettingStartedSample.Models.Shipper));
         }
 
         public void Application_OnEnd()

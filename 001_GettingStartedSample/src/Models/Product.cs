@@ -1,4 +1,5 @@
 using Castle.ActiveRecord;
+using Northwind_Monorail.Models;
 
 namespace GettingStartedSample.Models
 {

@@ -1,7 +1,7 @@
 using System;
 using Castle.ActiveRecord;
 using Castle.ActiveRecord.Framework;
-using GettingStartedSample.Models;
+using Northwind_Monorail.Models;
 using NHibernate;
 using NHibernate.Criterion;
 

@@ -3,7 +3,7 @@ using Castle.MonoRail.Framework.Helpers;
 using Castle.MonoRail.Framework;
 using Castle.Monorail.JSONSupport;
 using Northwind_Monorail.Models;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 
 namespace Northwind_Monorail.Controllers {
     [Layout("default")]

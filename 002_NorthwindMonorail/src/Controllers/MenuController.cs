@@ -5,7 +5,7 @@ using Northwind_Monorail.Models;
 using Northwind_Monorail.Queries;
 using System.Collections.Generic;
 using Castle.ActiveRecord;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 using Newtonsoft.Json;
 
 namespace Northwind_Monorail.Controllers {

@@ -8,7 +8,7 @@ using Castle.ActiveRecord;
 using System.Collections.Generic;
 using Castle.Components.Validator;
 using Northwind_Monorail.Queries;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 using Castle.ActiveRecord.Framework;
 using Newtonsoft.Json;
 
@@ -202,7 +202,7 @@ namespace Northwind_Monorail.Controllers {
             {
                 ErrorObject errorObj = new ErrorObject();
                 errorObj.Message = err;
-                string result = JavaScriptConvert.SerializeObject(errorObj);
+                string result = JsonConvert.SerializeObject(errorObj);
                 RenderText(result);
                 CancelView();
             }

@@ -6,7 +6,7 @@ using Castle.Monorail.JSONSupport;
 using Northwind_Monorail.Models;
 using System.Collections.Generic;
 using Castle.ActiveRecord;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 using Newtonsoft.Json;
 
 namespace Northwind_Monorail.Controllers {
@@ -23,7 +23,7 @@ namespace Northwind_Monorail.Controllers {
         }
 
         public void Index(int id) {
-            PropertyBag["supplier"] = Product.FindById(id);
+            PropertyBag["supplier"] = Supplier.FindById(id);
             Index(0, null);
         }
 
@@ -175,7 +175,7 @@ namespace Northwind_Monorail.Controllers {
             {
                 ErrorObject errorObj = new ErrorObject();
                 errorObj.Message = err;
-                string result = JavaScriptConvert.SerializeObject(errorObj);
+                string result = JsonConvert.SerializeObject(errorObj);
                 RenderText(result);
                 CancelView();
             }

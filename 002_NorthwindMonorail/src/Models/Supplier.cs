@@ -1,7 +1,7 @@
 using System.Web;
 using Castle.ActiveRecord;
 using Castle.Components.Validator;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 
 namespace Northwind_Monorail.Models {
     [ActiveRecord("Suppliers")]
