@@ -22,7 +22,7 @@ if [ "$1" != test ]; then
     exit
 fi
 for i in $(seq 60); do
-    curl -s -o /dev/null http://127.0.0.1:8080/home/index.rails && break
+    curl -sf -o /dev/null http://127.0.0.1:8080/home/index.rails && break
     sleep 1
 done
 bash tests/http.sh
