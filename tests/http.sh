@@ -30,7 +30,7 @@ for entity in customer shipper; do
     check "$entity masterdetail: 10 a page, 4 shortcuts" $entity/masterdetail.rails '>Products<.*>Suppliers<.*>Shippers<.*>Customers<.*<td>1</td>.*<td>3</td>.*page 1 of [0-9]'
     check "$entity masterdetail ?id" "$entity/masterdetail.rails?id=2" '<p>2 [A-Z]'
     check "$entity list ?dt" "$entity/list.rails?dt=x" '<td>1</td>'
-    check "$entity list ?id" "$entity/list.rails?id=3" '<td>3</td>'
+    check "$entity list ?id: only that one" "$entity/list.rails?id=3" '<table> </table>.*<td>3</td>'
     check "$entity new: blank item first" $entity/new.rails '<option value="0"></option><option value="1">'
     check "$entity edit blank" $entity/edit.rails 'name="id" value="0"'
     check "$entity edit ?id" "$entity/edit.rails?id=1" 'name="id" value="1".*name="name" value="[A-Z]'
