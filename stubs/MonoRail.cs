@@ -98,11 +98,7 @@ namespace Castle.MonoRail.Framework {
             view = action;
             Params.Add(context.Request.QueryString);
             Params.Add(context.Request.Form);
-            IDictionary variables = new Hashtable(StringComparer.OrdinalIgnoreCase);
-            foreach (HelperAttribute helper in GetType().GetCustomAttributes(typeof(HelperAttribute), true)) {
-                variables[helper.Name] = Activator.CreateInstance(helper.Type);
-            }
-            Copy((IDictionary)context.Session["flash"], variables);
+            IDictionary previousFlash = (IDictionary)context.Session["flash"];
             try {
                 Invoke(action);
             } catch (TargetInvocationException error) {
@@ -118,6 +114,11 @@ namespace Castle.MonoRail.Framework {
             if (done) {
                 return;
             }
+            IDictionary variables = new Hashtable(StringComparer.OrdinalIgnoreCase);
+            foreach (HelperAttribute helper in GetType().GetCustomAttributes(typeof(HelperAttribute), true)) {
+                variables[helper.Name] = Activator.CreateInstance(helper.Type);
+            }
+            Copy(previousFlash, variables);
             Copy(flash, variables);
             Copy(propertyBag, variables);
             string content = Render(view.StartsWith("/") ? view : "/" + name + "/" + view, variables);
