@@ -36,7 +36,7 @@ for entity in customer shipper; do
     check "$entity edit ?id" "$entity/edit.rails?id=1" 'name="id" value="1".*name="name" value="[A-Z]'
     check "$entity update: unknown id" $entity/update.rails "Error while updating $entity." -d id=99 -d name=Nobody
     check "$entity update bound: failure back to edit" $entity/update.rails "Location: [^ ]*/$entity/edit.rails\?id=99" -d $entity.Id=99 -d $entity.Name=Nobody
-    check "get${entity}update redirects to edit" "$entity/get${entity}update.rails?id=1" "Location: [^ ]*/$entity/edit.rails\?$entity="
+    check "get${entity}update redirects to edit" "$entity/get${entity}update.rails?id=1" "Location: [^ ]*/$entity/edit.rails\?id=1 "
     check "$entity empty" $entity/empty.rails 'HTTP/1.1 200'
 done
 
@@ -67,7 +67,7 @@ check "shipper delete unknown: general error" "shipper/delete.rails?id=99" 'Erro
 
 check "home index" home/index.rails 'href="/product/index.rails"'
 check "home list: sorted slice" "home/list.rails?limit=2&start=1&dir=DESC&sort=Name&filter=" '"totalCount": "11", "products":\[\{"Id":9,"Name":"Mishi Kobe Niku".*\{"Id":8,"Name":"Ikura"[^]]*\]\}$'
-check "home list: name starts with" "home/list.rails?limit=5&start=0&dir=ASC&sort=Name&filter=Ch" '"totalCount": "4".*"Chai".*"Chang".*"Chef Anton.s Cajun.*"Chef Anton.s Gumbo Mix","Price":21.35,"Supplier":\{"Id":2'
+check "home list: name starts with" "home/list.rails?limit=3&start=1&dir=ASC&sort=Name&filter=Ch" '"totalCount": "4", "products":\[\{"Id":2,"Name":"Chang".*"Chef Anton.s Cajun.*"Chef Anton.s Gumbo Mix","Price":21.35,"Supplier":\{"Id":2'
 check "menu shortcut" menu/shortcut.rails 'href="/product/list.rails".*>Products<.*href="/supplier/list.rails".*>Suppliers<'
 check "menu index" menu/index.rails 'href="/product/search.rails".*href="/supplier/search.rails"'
 check "menu headermenu" menu/headermenu.rails 'href="/supplier/index.rails"'
@@ -77,7 +77,7 @@ check "product index" product/index.rails '>Products<.*<td>1</td><td>Chai</td><t
 check "product index ?id" "product/index.rails?id=8" '<p>8 Ikura 31.00</p>'
 check "product list defaults" product/list.rails '"totalCount": "11".*"Id":10,.*\}\]\}$'
 check "product list: sorted slice" "product/list.rails?limit=1&start=0&dir=DESC&sort=Name" '"totalCount": "11", "products":\[\{"Id":7,"Name":"Uncle[^]]*\]\}$'
-check "product list: name" "product/list.rails?limit=10&start=0&dir=ASC&sort=Id&productName=Ch&supplierId=0" '"totalCount": "4"'
+check "product list: name" "product/list.rails?limit=2&start=0&dir=ASC&sort=Id&productName=Ch&supplierId=0" '"totalCount": "4"'
 check "product list: name and supplier" "product/list.rails?limit=10&start=0&dir=ASC&sort=Id&productName=Ch&supplierId=2" '"totalCount": "2", "products":\[\{"Id":4,.*\{"Id":5,'
 check "product new" product/new.rails 'name="product.Name".*name="product.Price".*<select name="product.Supplier.Id"><option value="0"></option>'
 check "product create" product/create.rails 'Location: [^ ]*/product/list.rails' -d product.Name=Tofu -d product.Price=23.25 -d product.Supplier.Id=6
@@ -93,14 +93,14 @@ check "product update failure" product/update.rails 'Error while updating produc
 check "product delete" "product/delete.rails?id=12" '\{"Message":""\}$'
 row "product deleted" "select count(*) from Products where ProductID = 12" 0
 check "product delete unknown" "product/delete.rails?id=99" '\{"Message":"Error while deleting product."\}$'
-check "getproductupdate redirects to edit" "product/getproductupdate.rails?id=1" 'Location: [^ ]*/product/edit.rails\?product='
+check "getproductupdate redirects to edit" "product/getproductupdate.rails?id=1" 'Location: [^ ]*/product/edit.rails\?id=1 '
 check "product empty" product/empty.rails 'HTTP/1.1 200'
 
 check "supplier index" supplier/index.rails '>Suppliers<.*<td>1</td><td>Exotic Liquids</td>'
 check "supplier index ?id" "supplier/index.rails?id=4" '<p>4 Tokyo Traders</p>'
 check "supplier list defaults" supplier/list.rails '"totalCount": "6", "suppliers":\[\{"Id":1,.*"Id":6,"Name":"Pavlova, Ltd."\}\]\}$'
 check "supplier list: sorted slice" "supplier/list.rails?limit=2&start=0&dir=DESC&sort=Name" '"suppliers":\[\{"Id":4,"Name":"Tokyo Traders"\},\{"Id":6,[^]]*\]\}$'
-check "supplier list: name" "supplier/list.rails?limit=10&start=0&dir=ASC&sort=Name&supplierName=E" '"totalCount": "2", "suppliers":\[\{"Id":5,"Name":"Escargots Nouveaux"\},\{"Id":1,"Name":"Exotic Liquids"\}\]\}$'
+check "supplier list: name" "supplier/list.rails?limit=1&start=0&dir=ASC&sort=Name&supplierName=E" '"totalCount": "2", "suppliers":\[\{"Id":5,"Name":"Escargots Nouveaux"\}\]\}$'
 check "supplier new" supplier/new.rails 'name="supplier.Name"'
 check "supplier create" supplier/create.rails 'Location: [^ ]*/supplier/list.rails' -d supplier.Name=Zaanse
 row "supplier created" "select SupplierID from Suppliers where CompanyName = 'Zaanse'" 7
@@ -117,7 +117,7 @@ check "supplier update bound: failure back to edit" supplier/update.rails 'Locat
 check "supplier delete" "supplier/delete.rails?id=7" '\{"Message":""\}$'
 check "supplier delete referenced" "supplier/delete.rails?id=1" '\{"Message":"Error while deleting supplier."\}$'
 row "supplier referenced kept, unreferenced gone" "select group_concat(SupplierID) from Suppliers where SupplierID in (1, 7)" 1
-check "getsupplierupdate redirects to edit" "supplier/getsupplierupdate.rails?id=1" 'Location: [^ ]*/supplier/edit.rails\?supplier='
+check "getsupplierupdate redirects to edit" "supplier/getsupplierupdate.rails?id=1" 'Location: [^ ]*/supplier/edit.rails\?id=1 '
 check "supplier empty" supplier/empty.rails 'HTTP/1.1 200'
 
 rm -f "$jar"

@@ -236,7 +236,7 @@ namespace GettingStartedSample.Controllers
 		{
 			Customer customer = Customer.FindById(id);
 			Hashtable hashCustomer = new Hashtable();
-			hashCustomer.Add("customer", customer);
+			hashCustomer.Add("id", id);
 			RedirectToAction("edit", hashCustomer);
 		}
 

@@ -321,7 +321,7 @@ namespace GettingStartedSample.Controllers
 		{
 			Shipper ship = Shipper.FindById(id);
 			Hashtable hashShipper = new Hashtable();
-			hashShipper.Add("shipper", ship);
+			hashShipper.Add("id", id);
 			RedirectToAction("edit", hashShipper);
 		}
 

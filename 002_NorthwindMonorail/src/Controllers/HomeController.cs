@@ -29,7 +29,7 @@ namespace Northwind_Monorail.Controllers {
 						                   };
 
                 products = Product.SlicedFindAll(start, limit, order, expressions);
-                totalCount = products.Length;
+                totalCount = Product.FindAll(typeof(Product), new Order[0], expressions).Length;
             }
 
             JSONHelper json = new JSONHelper();

@@ -116,7 +116,7 @@ namespace Northwind_Monorail.Controllers {
                 }
 
                 products = Product.SlicedFindAll(start, limit, new Order[] { new Order(sort, (dir.ToLower() == "asc")) }, expressions);
-                totalCount = products.Length;
+                totalCount = Product.FindAll(typeof(Product), new Order[0], expressions).Length;
             }
 
             JSONHelper json = new JSONHelper();
@@ -211,7 +211,7 @@ namespace Northwind_Monorail.Controllers {
         public void GetProductUpdate(int id) {
             Product prod = Product.FindById(id);
             Hashtable ht = new Hashtable();
-            ht.Add("product", prod);
+            ht.Add("id", id);
             RedirectToAction("edit", ht);
         }
 

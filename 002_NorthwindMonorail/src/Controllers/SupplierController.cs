@@ -88,7 +88,7 @@ namespace Northwind_Monorail.Controllers {
                 expressions = expressions2;
 
                 suppliers = Supplier.SlicedFindAll(start, limit, new Order[] { new Order(sort, (dir.ToLower() == "asc")) }, expressions);
-                totalCount = suppliers.Length;
+                totalCount = Supplier.FindAll(typeof(Supplier), new Order[0], expressions).Length;
             }
 
             JSONHelper json = new JSONHelper();
@@ -184,7 +184,7 @@ namespace Northwind_Monorail.Controllers {
         public void GetSupplierUpdate(int id) {
             Supplier supplier = Supplier.FindById(id);
             Hashtable ht = new Hashtable();
-            ht.Add("supplier", supplier);
+            ht.Add("id", id);
             RedirectToAction("edit", ht);
         }
 
