@@ -234,7 +234,6 @@ namespace GettingStartedSample.Controllers
 
 		public void GetCustomerUpdate(int id)
 		{
-			Customer customer = Customer.FindById(id);
 			Hashtable hashCustomer = new Hashtable();
 			hashCustomer.Add("id", id);
 			RedirectToAction("edit", hashCustomer);

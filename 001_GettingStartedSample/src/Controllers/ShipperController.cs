@@ -315,11 +315,10 @@ namespace GettingStartedSample.Controllers
 		#region GetShipperUpdate (JSON): Returns Shipper Update JSON Object
 
 		/// <summary>
-		/// Passes the loaded shipper as a redirect parameter under "shipper".
+		/// Redirects to edit with the shipper id as the "id" parameter.
 		/// </summary>
 		public void GetShipperUpdate(int id)
 		{
-			Shipper ship = Shipper.FindById(id);
 			Hashtable hashShipper = new Hashtable();
 			hashShipper.Add("id", id);
 			RedirectToAction("edit", hashShipper);

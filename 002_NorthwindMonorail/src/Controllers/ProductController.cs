@@ -209,7 +209,6 @@ namespace Northwind_Monorail.Controllers {
         }
 
         public void GetProductUpdate(int id) {
-            Product prod = Product.FindById(id);
             Hashtable ht = new Hashtable();
             ht.Add("id", id);
             RedirectToAction("edit", ht);

@@ -182,7 +182,6 @@ namespace Northwind_Monorail.Controllers {
         }
 
         public void GetSupplierUpdate(int id) {
-            Supplier supplier = Supplier.FindById(id);
             Hashtable ht = new Hashtable();
             ht.Add("id", id);
             RedirectToAction("edit", ht);
