@@ -13,8 +13,8 @@ if [ -n "$missing" ]; then
 fi
 service mariadb start
 mariadb < db/northwind.sql
-dotnet build 002_NorthwindMonorail/src
-fastcgi-mono-server4 /applications=/:"$PWD/002_NorthwindMonorail/src" /socket=tcp:127.0.0.1:9000 &
+dotnet build Northwind_Monorail
+fastcgi-mono-server4 /applications=/:"$PWD/Northwind_Monorail" /socket=tcp:127.0.0.1:9000 &
 nginx -p "$PWD/" -c nginx.conf &
 trap 'kill $(jobs -p) 2>/dev/null' EXIT
 if [ "$1" != test ]; then
