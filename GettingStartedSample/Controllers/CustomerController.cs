@@ -259,7 +259,6 @@ namespace GettingStartedSample.Controllers
 		{
 			Customer[] customers = Customer.FindAll();
 			Customer[] customersArray = new Customer[customers.Length + 1];
-			Customer[] result;
 
 			Customer customer = new Customer();
 			customer.Id = 0;
@@ -268,9 +267,7 @@ namespace GettingStartedSample.Controllers
 
 			Array.Copy(customers, 0, customersArray, 1, customers.Length);
 
-			result = customersArray;
-
-			return result;
+			return customersArray;
 		}
 
 		#endregion

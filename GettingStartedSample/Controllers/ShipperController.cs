@@ -344,7 +344,6 @@ namespace GettingStartedSample.Controllers
 		{
 			Shipper[] shippers = Shipper.FindAll();
 			Shipper[] shippersArray = new Shipper[shippers.Length + 1];
-			Shipper[] result;
 
 			Shipper ship = new Shipper();
 			ship.Id = 0;
@@ -354,9 +353,7 @@ namespace GettingStartedSample.Controllers
 			// Copies every stored shipper starting at index 1, after the blank item.
 			Array.Copy(shippers, 0, shippersArray, 1, shippers.Length);
 
-			result = shippersArray;
-
-			return result;
+			return shippersArray;
 		}
 
 		#endregion

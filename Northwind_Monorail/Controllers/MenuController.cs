@@ -81,7 +81,7 @@ namespace Northwind_Monorail.Controllers {
             return suppliersWithABlank;
         }
         private System.Collections.IList GetAllProducts() {
-            return (System.Collections.IList)Product.FindAll();
+            return Product.FindAll();
         }
 
         private IList GetProducts(string productName, int supplierId) {

@@ -100,19 +100,17 @@ namespace Northwind_Monorail.Controllers {
 
 
                 if (supplierId == 0) {
-                    ICriterion[] expressions1 = {
+                    expressions = new ICriterion[] {
 							                       Expression.Like("Name", productName, MatchMode.Start),
 						                       };
-                    expressions = expressions1;
                 } else {
                     Hashtable ht = new Hashtable();
                     ht.Add("Supplier.Id", supplierId);
 
-                    ICriterion[] expressions2 = {
+                    expressions = new ICriterion[] {
 							                       Expression.Like("Name", productName, MatchMode.Start),
 							                       Expression.AllEq(ht)
 						                       };
-                    expressions = expressions2;
                 }
 
                 products = Product.SlicedFindAll(start, limit, new Order[] { new Order(sort, (dir.ToLower() == "asc")) }, expressions);
@@ -228,7 +226,7 @@ namespace Northwind_Monorail.Controllers {
             return suppliersWithABlank;
         }
         private System.Collections.IList GetAllProducts() {
-            return (System.Collections.IList)Product.FindAll();
+            return Product.FindAll();
         }
 
 

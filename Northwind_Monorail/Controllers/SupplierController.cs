@@ -80,12 +80,9 @@ namespace Northwind_Monorail.Controllers {
                 totalCount = Supplier.FindAll().Length;
 
             } else {
-                ICriterion[] expressions = null;
-
-                ICriterion[] expressions2 = {
+                ICriterion[] expressions = {
 							                       Expression.Like("Name", supplierName, MatchMode.Start),
 						                       };
-                expressions = expressions2;
 
                 suppliers = Supplier.SlicedFindAll(start, limit, new Order[] { new Order(sort, (dir.ToLower() == "asc")) }, expressions);
                 totalCount = Supplier.FindAll(typeof(Supplier), new Order[0], expressions).Length;
@@ -202,7 +199,7 @@ namespace Northwind_Monorail.Controllers {
         }
 
         private System.Collections.IList GetAllSuppliers() {
-            return (System.Collections.IList)Supplier.FindAll();
+            return Supplier.FindAll();
         }
     }
 }

@@ -38,8 +38,6 @@ namespace Northwind_Monorail.Queries {
                 condicao = " where " + condicao;
             }
 
-            Hashtable hsCriteria = new Hashtable();
-
             IQuery hqlQuery = session.CreateQuery(query + " " + condicao);
 
             if (product.Name != null && product.Name.Length > 0) {
