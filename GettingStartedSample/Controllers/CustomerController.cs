@@ -131,17 +131,17 @@ namespace GettingStartedSample.Controllers
 		/// On failure the bound customer is kept in Flash under "product" and the user is sent back
 		/// to the new form.
 		/// </summary>
-		public void Create([DataBind("customer")] Customer sup)
+		public void Create([DataBind("customer")] Customer customer)
 		{
 			try
 			{
-				sup.Create();
+				customer.Create();
 				RedirectToAction("list");
 			}
 			catch (Exception ex)
 			{
 				Flash["error"] = ex.Message;
-				Flash["product"] = sup;
+				Flash["product"] = customer;
 				RedirectToAction("new");
 			}
 		}
@@ -200,17 +200,17 @@ namespace GettingStartedSample.Controllers
 		/// <summary>
 		/// Redirects to edit with the customer's id only when Update throws.
 		/// </summary>
-		public void Update([DataBind("customer")] Customer sup)
+		public void Update([DataBind("customer")] Customer customer)
 		{
 			try
 			{
-				sup.Update();
+				customer.Update();
 			}
 			catch (Exception ex)
 			{
 				Flash["error"] = ex.Message;
-				Flash["customer"] = sup;
-				RedirectToAction("edit", string.Concat("id=",sup.Id));
+				Flash["customer"] = customer;
+				RedirectToAction("edit", string.Concat("id=",customer.Id));
 			}
 		}
 

@@ -43,10 +43,10 @@ namespace Northwind_Monorail.Controllers {
 
             //filter
             string productName = "";
-            int supplier = 0;
+            int supplierId = 0;
 
             helper =
-                PaginationHelper.CreatePagination(this, GetProducts(productName, supplier), 10);
+                PaginationHelper.CreatePagination(this, GetProducts(productName, supplierId), 10);
 
             PropertyBag["products"] = helper;
             PropertyBag["suppliers"] = GetSuppliersWithABlankItem();
